@@ -133,11 +133,11 @@ namespace LipsRepairChecker
                     // colour of both WIP rows. An unmapped state falls back to Aquamarine.
                     SolidColorBrush brush = unitInfo.WipInfo[0].Result switch
                     {
-                        UnitState.Aquamarine => Brushes.Aquamarine,
-                        UnitState.Green => Brushes.LimeGreen,
-                        UnitState.Red => Brushes.Red,
-                        UnitState.Yellow => Brushes.Yellow,
-                        UnitState.Blue => Brushes.DeepSkyBlue,
+                        UnitState.None => Brushes.Aquamarine,
+                        UnitState.Pass => Brushes.LimeGreen,
+                        UnitState.Fail => Brushes.Red,
+                        UnitState.Scrap => Brushes.Yellow,
+                        UnitState.CheckIn => Brushes.DeepSkyBlue,
                         _ => Brushes.Aquamarine
                     };
                     
@@ -162,11 +162,11 @@ namespace LipsRepairChecker
                     // first EVA record.
                     SolidColorBrush brush = unitInfo.EvaInfo[0].Result switch
                     {
-                        UnitState.Aquamarine => Brushes.Aquamarine,
-                        UnitState.Green => Brushes.LimeGreen,
-                        UnitState.Red => Brushes.Red,
-                        UnitState.Yellow => Brushes.Yellow,
-                        UnitState.Blue => Brushes.DeepSkyBlue,
+                        UnitState.None => Brushes.Aquamarine,
+                        UnitState.Pass => Brushes.LimeGreen,
+                        UnitState.Fail => Brushes.Red,
+                        UnitState.Scrap => Brushes.Yellow,
+                        UnitState.CheckIn => Brushes.DeepSkyBlue,
                         _ => Brushes.Aquamarine
                     };
                     
@@ -188,7 +188,7 @@ namespace LipsRepairChecker
                     // against another material are left out.
                     var aoifails = unitInfo.EvaInfo.FindAll(x => x.TestPlanName == "LACQUERINGAOI_T" 
                                                                  && x.Material == unitInfo.Material
-                                                                 && x.Result == UnitState.Red);
+                                                                 && x.Result == UnitState.Fail);
                     repairInfoList.Add(new UnitInfoListBoxItemViewModel()
                     {
                         Key = "AOI FAIL futások száma",
@@ -198,7 +198,7 @@ namespace LipsRepairChecker
                     
                     var aoiFailsAnalysis = unitInfo.EvaInfo.FindAll(x => x.TestPlanName == "LACQUERINGAOI_ANA_T" 
                                                                  && x.Material == unitInfo.Material
-                                                                 && x.Result == UnitState.Red);
+                                                                 && x.Result == UnitState.Fail);
                     repairInfoList.Add(new UnitInfoListBoxItemViewModel()
                     {
                         Key = "Lakk javítások száma",
@@ -240,14 +240,14 @@ namespace LipsRepairChecker
 
                     switch (unitInfo.WipMama)
                     {
-                        case UnitStatus.WIP:
+                        case UnitStatus.Wip:
                             // The alpha is 200 of 255, so the colour is slightly translucent. WIP
                             // is shown in sky blue, and MAMA or both in orange.
                             brush = new SolidColorBrush(Color.FromArgb(200, 0,191,255));
                             break;
                         
-                        case UnitStatus.MAMA:
-                        case UnitStatus.Both:
+                        case UnitStatus.Mama:
+                        case UnitStatus.WipMama:
                             brush = new SolidColorBrush(Color.FromArgb(200, 255,120,0));
                             break;
                     }
@@ -255,7 +255,7 @@ namespace LipsRepairChecker
                     infoList.Add(new UnitInfoListBoxItemViewModel()
                     {
                         Key = "WIP / MAMA",
-                        Value = unitInfo.WipMama == UnitStatus.Both ? "WIP + MAMA" : unitInfo.WipMama.ToString("G").ToUpper(),
+                        Value = unitInfo.WipMama == UnitStatus.WipMama ? "WIP + MAMA" : unitInfo.WipMama.ToString("G").ToUpper(),
                         ValueBrush = brush
                     });
                 }
@@ -270,25 +270,25 @@ namespace LipsRepairChecker
                     int rtIndex = -1;
                         
                     //AOI FAIL
-                    if (unitInfo.WipInfo?[0]?.StationDescription == "AOI" && unitInfo.WipInfo?[0]?.Result == UnitState.Red)
+                    if (unitInfo.WipInfo?[0]?.StationDescription == "AOI" && unitInfo.WipInfo?[0]?.Result == UnitState.Fail)
                     {
                         rtIndex = 0;
                     }
                         
                     //Passed after repair
-                    if (unitInfo.WipInfo?[0]?.StationDescription == "AOI" && unitInfo.WipInfo?[0]?.Result == UnitState.Green)
+                    if (unitInfo.WipInfo?[0]?.StationDescription == "AOI" && unitInfo.WipInfo?[0]?.Result == UnitState.Pass)
                     {
                         rtIndex = 1;
                     }
                     
                     //Coatinganalysis pass
-                    if (unitInfo.WipInfo?[0]?.StationDescription == "Coating line analysis" && unitInfo.WipInfo?[0]?.Result == UnitState.Green)
+                    if (unitInfo.WipInfo?[0]?.StationDescription == "Coating line analysis" && unitInfo.WipInfo?[0]?.Result == UnitState.Pass)
                     {
                         rtIndex = 6;
                     }
                     
                     //Coating analysis could not scan
-                    if (unitInfo.WipInfo?[0]?.StationDescription == "Coating line analysis" && unitInfo.WipInfo?[0]?.Result == UnitState.Red)
+                    if (unitInfo.WipInfo?[0]?.StationDescription == "Coating line analysis" && unitInfo.WipInfo?[0]?.Result == UnitState.Fail)
                     {
                         // An unsuccessful coating analysis scan goes back to -1 on purpose, so the
                         // banner shows the default message rather than keeping an earlier match.
@@ -296,7 +296,7 @@ namespace LipsRepairChecker
                     }
                     
                     //AOI Pass
-                    if (unitInfo.WipInfo?[0]?.StationDescription == "AOI" && unitInfo.WipInfo?[0]?.Result == UnitState.Blue)
+                    if (unitInfo.WipInfo?[0]?.StationDescription == "AOI" && unitInfo.WipInfo?[0]?.Result == UnitState.CheckIn)
                     {
                         rtIndex = 2;
                     }
@@ -308,7 +308,7 @@ namespace LipsRepairChecker
                     }
 
                     //Sent for lacquering
-                    if (unitInfo.WipMama == UnitStatus.WIP)
+                    if (unitInfo.WipMama == UnitStatus.Wip)
                     {
                         // Being sent for lacquering is checked after every station check, so a WIP
                         // status overrides whatever index the stations chose. The material

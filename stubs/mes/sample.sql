@@ -1,0 +1,1 @@
+-- The sample unit, added with the unit lookup.
