@@ -1,12 +1,52 @@
 -- The MES database stand-in: one schema for each MES area, each table with the columns under the
 -- names that the code reads. Loading it drops and recreates every schema, so the data is gone.
 SET client_min_messages = warning;
-DROP SCHEMA IF EXISTS mama, carma, evaprod, ua, pa CASCADE;
+DROP SCHEMA IF EXISTS wip, job, mama, carma, evaprod, ua, pa CASCADE;
+CREATE SCHEMA wip;
+CREATE SCHEMA job;
 CREATE SCHEMA mama;
 CREATE SCHEMA carma;
 CREATE SCHEMA evaprod;
 CREATE SCHEMA ua;
 CREATE SCHEMA pa;
+
+CREATE TABLE wip.t_wip (
+    unit_id text,
+    id_type text,
+    pre_unit_id text,
+    order_info text,
+    updated timestamp,
+    equipment text,
+    station text,
+    desc_short text,
+    checkin integer,
+    fail integer,
+    yield integer,
+    loss integer,
+    lock_id text,
+    lock_comment text,
+    material text,
+    subset_id text,
+    process text
+);
+
+CREATE TABLE wip.t_wip_his (LIKE wip.t_wip);
+
+CREATE TABLE wip.t_build (
+    parent_id text,
+    parent_id_type text,
+    part_id text,
+    part_id_type text,
+    description text,
+    created timestamp,
+    removed timestamp
+);
+
+CREATE TABLE job.t_job (
+    job_id text PRIMARY KEY,
+    terminate_at timestamp,
+    lock_descript text
+);
 
 CREATE TABLE mama.t_mat_def (
     mat_def_id text PRIMARY KEY,
@@ -20,6 +60,19 @@ CREATE TABLE mama.t_mat_container (
     mat_def_id text REFERENCES mama.t_mat_def,
     lock_descript text,
     user_comment text
+);
+
+CREATE TABLE carma.t_carrier (
+    car_id text PRIMARY KEY,
+    qty integer,
+    operator text,
+    user_comment text,
+    created timestamp,
+    updated timestamp,
+    lock_descript text,
+    lock_comment text,
+    lock_operator text,
+    lock_created timestamp
 );
 
 CREATE TABLE carma.t_car_subunit (
@@ -37,8 +90,37 @@ CREATE TABLE carma.t_car_subunit_log (LIKE carma.t_car_subunit);
 
 CREATE TABLE evaprod.pd_lfd_run (
     runid text,
+    id_type text,
     run_key_prt text,
-    run_seq_key text
+    run_seq_key text,
+    run_date timestamp,
+    result text,
+    bin_num text,
+    station text,
+    material text,
+    tsw text,
+    tsw_version text,
+    tsw_type text,
+    testplan text,
+    testplan_version text,
+    testplan_group text,
+    job text
+);
+
+CREATE TABLE evaprod.pd_lfd_ted (
+    run_key_prt text,
+    run_seq_key text,
+    order_id integer,
+    sub_order_id integer,
+    test_id text,
+    description text,
+    result text,
+    value real,
+    min_val real,
+    max_val real,
+    value_type text,
+    attribute text,
+    test_textinfo text
 );
 
 CREATE TABLE evaprod.pd_lfd_ted2 (

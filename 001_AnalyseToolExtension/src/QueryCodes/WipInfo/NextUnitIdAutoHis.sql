@@ -1,0 +1,6 @@
+SELECT wip.unit_id
+FROM (SELECT live.unit_id, live.updated FROM wip.t_wip live WHERE live.pre_unit_id = ':unitId'
+      UNION ALL
+      SELECT his.unit_id, his.updated FROM wip.t_wip_his his WHERE his.pre_unit_id = ':unitId') wip
+ORDER BY wip.updated DESC
+FETCH FIRST 1 ROWS ONLY
