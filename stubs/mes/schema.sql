@@ -44,8 +44,51 @@ CREATE TABLE wip.t_build (
 
 CREATE TABLE job.t_job (
     job_id text PRIMARY KEY,
+    job_type text,
+    order_number text,
+    product_definition text,
+    product_group text,
+    product_type text,
+    target_start timestamp,
+    target_end timestamp,
+    process_start timestamp,
+    process_end timestamp,
+    created timestamp,
+    updated timestamp,
+    history_updated timestamp,
     terminate_at timestamp,
+    qty_total integer,
+    qty_started integer,
+    qty_yield integer,
+    qty_loss integer,
+    qty_removed integer,
+    qty_received integer,
+    qty_yield_total integer,
+    qty_yield_target integer,
     lock_descript text
+);
+
+CREATE TABLE job.t_job_step (
+    job_id text,
+    process_step_id integer,
+    process_step text,
+    equipment_list text,
+    description_short text,
+    flow_attribute text,
+    qty_process_start integer,
+    qty_process_end integer,
+    qty_checkin integer,
+    qty_yield integer,
+    qty_yield_total integer,
+    qty_fail integer,
+    qty_loss integer
+);
+
+CREATE TABLE job.t_job_step_flow (
+    job_id text,
+    process_step_id integer,
+    next_process_step integer,
+    successor_type text
 );
 
 CREATE TABLE mama.t_mat_def (
