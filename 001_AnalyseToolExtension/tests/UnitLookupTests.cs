@@ -19,12 +19,6 @@ namespace AnalyseToolExtension.Tests
             MesDatabase.Execute("INSERT INTO mama.t_mat_container (part_id, part_id_type, mat_def_id) VALUES ($1, 'MAMA_BOARD', $2)", unitId, partNumber);
         }
 
-        private static void InsertCarrierLog(string carrierId, string unitId, string transaction, string position, DateTime updated)
-        {
-            MesDatabase.Execute("INSERT INTO carma.t_car_subunit_log (car_id, car_id_type, car_type, transaction_type, pos_id, subunit_id, subunit_id_type, updated) " +
-                                "VALUES ($1, 'NUTZEN', 'n_LIPS_10', $2, $3, $4, 'LIPS_BOARD', $5)", carrierId, transaction, position, unitId, updated);
-        }
-
         [Fact]
         public async Task GetUnitInfo_GathersWipEvaMamaBuildCarrierAndAnalysis()
         {
@@ -38,7 +32,7 @@ namespace AnalyseToolExtension.Tests
             MesDatabase.Execute("INSERT INTO evaprod.pd_lfd_ted (run_key_prt, run_seq_key, order_id, sub_order_id, test_id, result, value, min_val, max_val) " +
                                 "VALUES ($1, '1', 1, 1, 'T1', 'PASS', 5, 0, 10), ($1, '1', 2, 1, 'T2', 'FAIL', 12, 0, 10)", unitId);
             MesDatabase.Execute("INSERT INTO wip.t_build (parent_id, part_id, part_id_type, description) VALUES ($1, 'IC-1', 'COMPONENT', 'Driver IC')", unitId);
-            InsertCarrierLog(carrierId, unitId, "Add_Subunit", "1", new DateTime(2026, 11, 30));
+            CarrierTests.Insert("carma.t_car_subunit_log", carrierId, unitId, "Add_Subunit", "1", new DateTime(2026, 11, 30));
             MesDatabase.Execute("INSERT INTO pa.t_analysis (unit_id, created, operator, user_comment) VALUES ($1, $2, 'nagy.a', 'Bubbles')", unitId, new DateTime(2026, 12, 1));
 
             var unit = await new ComplexQuery().GetUnitInfo(unitId);
@@ -78,9 +72,9 @@ namespace AnalyseToolExtension.Tests
             var unitId = MesDatabase.NewId("UNIT");
             var oldCarrier = MesDatabase.NewId("CAR");
             var newCarrier = MesDatabase.NewId("CAR");
-            InsertCarrierLog(oldCarrier, unitId, "Add_Subunit", "3", new DateTime(2026, 11, 1));
-            InsertCarrierLog(oldCarrier, unitId, "Delete_Subunit", "3", new DateTime(2026, 11, 2));
-            InsertCarrierLog(newCarrier, unitId, "Add_Subunit", "1", new DateTime(2026, 11, 3));
+            CarrierTests.Insert("carma.t_car_subunit_log", oldCarrier, unitId, "Add_Subunit", "3", new DateTime(2026, 11, 1));
+            CarrierTests.Insert("carma.t_car_subunit_log", oldCarrier, unitId, "Delete_Subunit", "3", new DateTime(2026, 11, 2));
+            CarrierTests.Insert("carma.t_car_subunit_log", newCarrier, unitId, "Add_Subunit", "1", new DateTime(2026, 11, 3));
             MesDatabase.Execute("INSERT INTO carma.t_carrier (car_id, qty, operator) VALUES ($1, 10, 'kovacs.p')", newCarrier);
 
             var unit = await new ComplexQuery().GetUnitInfo(unitId, newMode: true);

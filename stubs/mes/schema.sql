@@ -126,7 +126,9 @@ CREATE TABLE carma.t_car_subunit (
     pos_id text,
     subunit_id text,
     subunit_id_type text,
-    updated timestamp
+    created timestamp,
+    updated timestamp,
+    deleted timestamp
 );
 
 CREATE TABLE carma.t_car_subunit_log (LIKE carma.t_car_subunit);

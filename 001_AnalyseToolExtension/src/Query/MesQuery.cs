@@ -627,7 +627,7 @@ namespace AnalyseToolExtension.Query {
 					var delDate = !reader.IsDBNull(reader.GetOrdinal("DELETED"))
 						? reader.GetDateTime(reader.GetOrdinal("DELETED"))
 						: (DateTime?)null;
-					bool del = sui.Contains("S") || delDate.HasValue;
+					bool del = pos.Contains("S") || delDate.HasValue;
 					rtn.Add(new CarrierSubUnitInfo() {
 						Position = pos,
 						SubUnitId = sui,
