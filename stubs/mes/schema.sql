@@ -1,12 +1,13 @@
 -- The MES database stand-in: one schema for each MES area, each table with the columns under the
 -- names that the code reads. Loading it drops and recreates every schema, so the data is gone.
 SET client_min_messages = warning;
-DROP SCHEMA IF EXISTS wip, job, mama, carma, evaprod, ua, pa CASCADE;
+DROP SCHEMA IF EXISTS wip, job, mama, carma, evaprod, andon, ua, pa CASCADE;
 CREATE SCHEMA wip;
 CREATE SCHEMA job;
 CREATE SCHEMA mama;
 CREATE SCHEMA carma;
 CREATE SCHEMA evaprod;
+CREATE SCHEMA andon;
 CREATE SCHEMA ua;
 CREATE SCHEMA pa;
 
@@ -172,6 +173,50 @@ CREATE TABLE evaprod.pd_lfd_ted2 (
     run_key_prt text,
     run_seq_key text,
     txt_info text
+);
+
+CREATE TABLE andon.t_line (
+    prod_line text PRIMARY KEY,
+    standard_hourly_qty integer,
+    administrator text,
+    prduct_definition_in text,
+    prduct_definition_out text,
+    bu text
+);
+
+CREATE TABLE andon.t_hour_target (
+    prod_line text,
+    affected_hour timestamp,
+    target_qty integer,
+    yield_qty integer,
+    first_pass_qty integer,
+    target_updated_by text,
+    target_updated timestamp,
+    hour_comment text
+);
+
+CREATE TABLE andon.t_station (
+    prod_line text,
+    visualisation_name text,
+    equipment text,
+    operator text,
+    first_escalation integer,
+    second_escalation integer,
+    checked_transaction_type text,
+    visualisation_flow integer,
+    is_first text,
+    is_last text,
+    is_locked text,
+    last_used timestamp
+);
+
+CREATE TABLE andon.t_station_hour (
+    equipment text,
+    affected_hour timestamp,
+    first_pass_qty integer,
+    first_fail_qty integer,
+    yield_qty integer,
+    run_qty integer
 );
 
 CREATE TABLE ua.t_user (

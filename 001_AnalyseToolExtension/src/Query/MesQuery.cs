@@ -920,7 +920,10 @@ namespace AnalyseToolExtension.Query {
 		public static async Task<Andon> GetAndonData(string prodLine, DateTime date, bool isNightShift, CancellationToken token = default) {
 			await MesClient.Connect();
 
-			var rtn = new Andon();
+			var start = date.Date.AddHours(isNightShift ? 18 : 6);
+			var rtn = await GetAndonLine(new AndonSearchSettings {
+				LineName = prodLine, StartDate = start, EndDate = start.AddHours(12), HourTarget = true, StationFlow = true
+			}, token);
 
 			return rtn;
 		}

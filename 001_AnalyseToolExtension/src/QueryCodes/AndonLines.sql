@@ -1,0 +1,3 @@
+SELECT lin.prod_line, lin.standard_hourly_qty, lin.administrator, lin.prduct_definition_in, lin.prduct_definition_out, lin.bu
+FROM andon.t_line lin
+ORDER BY lin.prod_line
