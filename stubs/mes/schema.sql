@@ -1,13 +1,14 @@
 -- The MES database stand-in: one schema for each MES area, each table with the columns under the
 -- names that the code reads. Loading it drops and recreates every schema, so the data is gone.
 SET client_min_messages = warning;
-DROP SCHEMA IF EXISTS wip, job, mama, carma, evaprod, andon, ua, pa CASCADE;
+DROP SCHEMA IF EXISTS wip, job, mama, carma, evaprod, andon, clm, ua, pa CASCADE;
 CREATE SCHEMA wip;
 CREATE SCHEMA job;
 CREATE SCHEMA mama;
 CREATE SCHEMA carma;
 CREATE SCHEMA evaprod;
 CREATE SCHEMA andon;
+CREATE SCHEMA clm;
 CREATE SCHEMA ua;
 CREATE SCHEMA pa;
 
@@ -217,6 +218,25 @@ CREATE TABLE andon.t_station_hour (
     first_fail_qty integer,
     yield_qty integer,
     run_qty integer
+);
+
+CREATE TABLE clm.t_entry (
+    parent_key_id text,
+    entry_id text PRIMARY KEY,
+    entry_name text,
+    entry_type text,
+    entry_desc text,
+    key_name text,
+    key_type text,
+    key_desc text,
+    division text,
+    created timestamp,
+    updated timestamp
+);
+
+CREATE TABLE clm.t_text_value (
+    entry_id text,
+    text_value text
 );
 
 CREATE TABLE ua.t_user (

@@ -937,8 +937,8 @@ namespace AnalyseToolExtension.Query {
 			using (var cmd = MesClient.OraConnection.CreateCommand()) {
 				var knm = keyName?.Replace("'", "''");
 				var dvn = division?.Replace("'", "''");
-				var knmSq = !string.IsNullOrEmpty(knm) ? keyLike ? "ent.KEY_NAME LIKE '%" + knm + "%'" : "ent.KEY_NAME = '" + knm + "'" : "";
-				var divSq = !string.IsNullOrEmpty(dvn) ? divLike ? "ent.DIVISION LIKE '%" + dvn + "%'" : "ent.DIVISION = '" + dvn + "'" : "";
+				var knmSq = !string.IsNullOrEmpty(knm) ? keyLike ? "AND ent.KEY_NAME LIKE '%" + knm + "%'" : "AND ent.KEY_NAME = '" + knm + "'" : "";
+				var divSq = !string.IsNullOrEmpty(dvn) ? divLike ? "AND ent.DIVISION LIKE '%" + dvn + "%'" : "AND ent.DIVISION = '" + dvn + "'" : "";
 
 				cmd.CommandText = QuerySelector.Get("ClmEntry", new Dictionary<string, string> {
 					{":where", $"{knmSq} {divSq}"}
