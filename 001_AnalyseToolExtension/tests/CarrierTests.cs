@@ -9,7 +9,7 @@ namespace AnalyseToolExtension.Tests
         internal static void Insert(string table, string carrierId, string unitId, string transaction, string position, DateTime updated, DateTime? deleted = null)
         {
             MesDatabase.Execute($"INSERT INTO {table} (car_id, car_id_type, car_type, transaction_type, pos_id, subunit_id, subunit_id_type, updated, deleted) " +
-                                "VALUES ($1, 'NUTZEN', 'n_LIPS_10', $2, $3, $4, 'LIPS_BOARD', $5, $6)", carrierId, transaction, position, unitId, updated, deleted);
+                                "VALUES ($1, 'n_LIPS_10', 'NUTZEN', $2, $3, $4, 'LIPS_BOARD', $5, $6)", carrierId, transaction, position, unitId, updated, deleted);
         }
 
         [Fact]
@@ -26,7 +26,7 @@ namespace AnalyseToolExtension.Tests
             var carriers = await MesQuery.GetCarmaInfo(unitId);
 
             Assert.Collection(carriers,
-                car => Assert.Equal((currentCarrier, "n_LIPS_10", "1", false), (car.CarrierId, car.CarrierIdType, car.SubUnitPosition, car.Deleted)),
+                car => Assert.Equal((currentCarrier, "n_LIPS_10", "NUTZEN", "1", false), (car.CarrierId, car.CarrierIdType, car.CarrierType, car.SubUnitPosition, car.Deleted)),
                 car => Assert.Equal((leftCarrier, true), (car.CarrierId, car.Deleted)));
         }
 
@@ -40,7 +40,7 @@ namespace AnalyseToolExtension.Tests
 
             var carrier = await MesQuery.GetCarmaPackageInfo(unitId);
 
-            Assert.Equal((carrierId, "7", false), (carrier.CarrierId, carrier.SubUnitPosition, carrier.Deleted));
+            Assert.Equal((carrierId, "n_LIPS_10", "NUTZEN", "7", false), (carrier.CarrierId, carrier.CarrierIdType, carrier.CarrierType, carrier.SubUnitPosition, carrier.Deleted));
         }
 
         [Fact]

@@ -1,5 +1,6 @@
 using AnalyseToolExtension.Query;
 using System;
+using System.Linq;
 using System.Threading.Tasks;
 
 namespace AnalyseToolExtension.Tests
@@ -42,6 +43,17 @@ namespace AnalyseToolExtension.Tests
                     Assert.Equal((20, "AOI_01", false, true), (last.StepId, last.ProcessName, last.IsFirst, last.IsLast));
                     Assert.Empty(last.Steps);
                 });
+        }
+
+        [Fact]
+        public async Task GetOrderProcessMap_ThreeCallsAtOnceAllFinish()
+        {
+            var orderId = MesDatabase.NewId("JOB");
+            MesDatabase.Execute("INSERT INTO job.t_job_step (job_id, process_step_id, process_step) VALUES ($1, 10, 'LACQUER'), ($1, 20, 'AOI')", orderId);
+
+            var maps = await Task.WhenAll(Enumerable.Range(0, 3).Select(_ => MesQuery.GetOrderProcessMap(orderId))).WaitAsync(TimeSpan.FromSeconds(10));
+
+            Assert.All(maps, map => Assert.Equal(2, map.Count));
         }
     }
 }

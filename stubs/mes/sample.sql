@@ -26,9 +26,9 @@ INSERT INTO wip.t_build (parent_id, parent_id_type, part_id, part_id_type, descr
 INSERT INTO carma.t_carrier (car_id, qty, operator, created, updated) VALUES
     ('LIPS-N-0001', 2, 'kovacs.p', '2026-11-30 23:10:00', '2026-12-01 07:50:00');
 INSERT INTO carma.t_car_subunit_log (car_id, car_id_type, car_type, transaction_type, pos_id, subunit_id, subunit_id_type, updated) VALUES
-    ('LIPS-N-0001', 'NUTZEN', 'n_LIPS_10', 'Add_Subunit', '1', 'LIPS-B-0001', 'LIPS_BOARD', '2026-11-30 23:10:00'),
-    ('LIPS-N-0001', 'NUTZEN', 'n_LIPS_10', 'Add_Subunit', '2', 'LIPS-B-0002', 'LIPS_BOARD', '2026-11-30 23:10:00'),
-    ('LIPS-N-0001', 'NUTZEN', 'n_LIPS_10', 'Scrap_Subunit', '2S', 'LIPS-B-0002', 'LIPS_BOARD', '2026-12-01 07:50:00');
+    ('LIPS-N-0001', 'n_LIPS_10', 'NUTZEN', 'Add_Subunit', '1', 'LIPS-B-0001', 'LIPS_BOARD', '2026-11-30 23:10:00'),
+    ('LIPS-N-0001', 'n_LIPS_10', 'NUTZEN', 'Add_Subunit', '2', 'LIPS-B-0002', 'LIPS_BOARD', '2026-11-30 23:10:00'),
+    ('LIPS-N-0001', 'n_LIPS_10', 'NUTZEN', 'Scrap_Subunit', '2S', 'LIPS-B-0002', 'LIPS_BOARD', '2026-12-01 07:50:00');
 
 INSERT INTO pa.t_analysis (unit_id, created, operator, user_comment) VALUES
     ('LIPS-B-0001', '2026-12-01 09:00:00', 'nagy.a', 'Bubbles at X12, lacquer repair');

@@ -13,7 +13,30 @@ using System.Threading.Tasks;
 
 namespace AnalyseToolExtension.Query {
 	public class MesQuery {
-		private static readonly SemaphoreSlim _queryLock = new SemaphoreSlim(3, 3);
+		private static readonly SemaphoreSlim _queryLock = new SemaphoreSlim(1, 1);
+		private static readonly AsyncLocal<bool> _queryLockHeld = new AsyncLocal<bool>();
+
+		/// <summary>
+		/// Lets one query at a time use the shared connections: the calling method holds them until it
+		/// disposes the result. A query run inside one that holds them, as an order step's flow or an
+		/// andon line's targets, gets null and goes on. Not async, so the mark it sets stays with the caller.
+		/// </summary>
+		internal static Task<IDisposable?> LockConnection(CancellationToken token) {
+			if (_queryLockHeld.Value)
+				return Task.FromResult<IDisposable?>(null);
+
+			_queryLockHeld.Value = true;
+			return WaitForConnection();
+
+			async Task<IDisposable?> WaitForConnection() {
+				await _queryLock.WaitAsync(token);
+				return new ConnectionLock();
+			}
+		}
+
+		private sealed class ConnectionLock : IDisposable {
+			public void Dispose() => _queryLock.Release();
+		}
 
 		private static OracleCommand CreateOptimizedCommand(OracleConnection connection) {
 			var cmd = connection.CreateCommand();
@@ -22,7 +45,7 @@ namespace AnalyseToolExtension.Query {
 
 		private static async Task<T> ExecuteQuery<T>(Func<OracleCommand, Task<T>> queryFunc, string sql, Dictionary<string, object> parameters = null,
 													 CancellationToken token = default) {
-			await _queryLock.WaitAsync(token);
+			var connectionLock = await LockConnection(token);
 			try {
 				await MesClient.Connect();
 
@@ -40,7 +63,7 @@ namespace AnalyseToolExtension.Query {
 				return await queryFunc(cmd);
 			}
 			finally {
-				_queryLock.Release();
+				connectionLock?.Dispose();
 			}
 		}
 
@@ -456,8 +479,8 @@ namespace AnalyseToolExtension.Query {
 					var trs = reader["TRANSACTION_TYPE"].ToString();
 
 					rtn.CarrierId = id;
-					rtn.CarrierType = typ;
-					rtn.CarrierIdType = cty;
+					rtn.CarrierType = cty;
+					rtn.CarrierIdType = typ;
 					rtn.SubUnitPosition = pos;
 
 					bool dte = string.Equals(trs, "Delete_Subunit", StringComparison.OrdinalIgnoreCase);
@@ -490,8 +513,8 @@ namespace AnalyseToolExtension.Query {
 						bool dte = string.Equals(trs, "Delete_Subunit", StringComparison.OrdinalIgnoreCase);
 						rtn.Add(new CarmaInfo() {
 							CarrierId = id,
-							CarrierType = typ,
-							CarrierIdType = cty,
+							CarrierType = cty,
+							CarrierIdType = typ,
 							SubUnitPosition = pos,
 							Deleted = dte
 						});
@@ -687,6 +710,7 @@ namespace AnalyseToolExtension.Query {
 		}
 
 		public static async Task<MesUser> GetMesUserData(string username, CancellationToken token) {
+			using var connectionLock = await LockConnection(token);
 			await MesClient.Connect();
 
 			var rtn = new MesUser();
@@ -695,7 +719,7 @@ namespace AnalyseToolExtension.Query {
 				cmd.CommandType = CommandType.Text;
 				cmd.Parameters.Add(new OracleParameter("loginName", username));
 
-				var mesUserReader = await cmd.ExecuteReaderAsync(token);
+				using var mesUserReader = await cmd.ExecuteReaderAsync(token);
 				if (await mesUserReader.ReadAsync(token)) {
 					rtn.LoginName = mesUserReader["LOGIN_NAME"].ToString();
 					rtn.Password = mesUserReader["PASSWORD"].ToString();
@@ -710,6 +734,7 @@ namespace AnalyseToolExtension.Query {
 		}
 
 		public static async Task<Andon[]> GetAndonLines(AndonSearchSettings settings, CancellationToken token = default) {
+			using var connectionLock = await LockConnection(token);
 			await MesClient.Connect();
 
 			var rtn = new List<Andon>();
@@ -749,6 +774,7 @@ namespace AnalyseToolExtension.Query {
 
 		public static async Task<List<AndonHourTarget>> GetAndonHourTargets(DateTime startDate, DateTime endDate,
 																			string lineName, CancellationToken token = default) {
+			using var connectionLock = await LockConnection(token);
 			await MesClient.Connect();
 
 			var rtn = new List<AndonHourTarget>();
@@ -789,6 +815,7 @@ namespace AnalyseToolExtension.Query {
 		}
 
 		public static async Task<List<AndonStationFlow>> GetAndonStationData(AndonSearchSettings settings, CancellationToken token = default) {
+			using var connectionLock = await LockConnection(token);
 			await MesClient.Connect();
 
 			var rtn = new List<AndonStationFlow>();
@@ -800,7 +827,7 @@ namespace AnalyseToolExtension.Query {
 														{ ":endDate", $"{settings.EndDate:yyyy-MM-dd HH:mm:ss}" }
 													});
 
-				var andonReader = await cmd.ExecuteReaderAsync(token);
+				using var andonReader = await cmd.ExecuteReaderAsync(token);
 				while (await andonReader.ReadAsync(token)) {
 					try {
 						var asf = new AndonStationFlow();
@@ -853,6 +880,7 @@ namespace AnalyseToolExtension.Query {
 		}
 
 		public static async Task<string[]> GetAndonLinesString(CancellationToken token = default) {
+			using var connectionLock = await LockConnection(token);
 			await MesClient.Connect();
 
 			var rtn = new List<string>();
@@ -860,7 +888,7 @@ namespace AnalyseToolExtension.Query {
 				cmd.CommandText = QuerySelector.Get("AndonLines");
 				cmd.CommandType = CommandType.Text;
 
-				var andonReader = await cmd.ExecuteReaderAsync(token);
+				using var andonReader = await cmd.ExecuteReaderAsync(token);
 				while (await andonReader.ReadAsync(token)) {
 					rtn.Add(andonReader["PROD_LINE"].ToString());
 				}
@@ -872,6 +900,7 @@ namespace AnalyseToolExtension.Query {
 		}
 
 		public static async Task<Andon> GetAndonLine(AndonSearchSettings settings, CancellationToken token = default) {
+			using var connectionLock = await LockConnection(token);
 			await MesClient.Connect();
 
 			var rtn = new Andon();
@@ -882,7 +911,7 @@ namespace AnalyseToolExtension.Query {
 													});
 				cmd.CommandType = CommandType.Text;
 
-				var andonReader = await cmd.ExecuteReaderAsync(token);
+				using var andonReader = await cmd.ExecuteReaderAsync(token);
 				if (await andonReader.ReadAsync(token)) {
 					var lin = andonReader["PROD_LINE"].ToString();
 					rtn = new Andon {
@@ -931,6 +960,7 @@ namespace AnalyseToolExtension.Query {
 		public static async Task<List<ClmEntry>> GetClmEntry(string? keyName = null, bool keyLike = false,
 															 string? division = null, bool divLike = false,
 															 CancellationToken token = default) {
+			using var connectionLock = await LockConnection(token);
 			await MesClient.Connect();
 
 			var rtn = new List<ClmEntry>();
@@ -945,7 +975,7 @@ namespace AnalyseToolExtension.Query {
 				});
 				cmd.CommandType = CommandType.Text;
 
-				var entryReader = await cmd.ExecuteReaderAsync(token);
+				using var entryReader = await cmd.ExecuteReaderAsync(token);
 				while (await entryReader.ReadAsync(token)) {
 					var parent = entryReader["PARENT_KEY_ID"].ToString();
 					var entry = entryReader["ENTRY_ID"].ToString();
@@ -983,6 +1013,7 @@ namespace AnalyseToolExtension.Query {
 		}
 
 		public static async Task<string[]> GetClmTextValue(string entryId, CancellationToken token = default) {
+			using var connectionLock = await LockConnection(token);
 			await MesClient.Connect();
 
 			var rtn = new List<string>();
@@ -990,7 +1021,7 @@ namespace AnalyseToolExtension.Query {
 				cmd.CommandText = QuerySelector.Get("ClmTextValue", new Dictionary<string, string> {{":entryId", entryId}});
 				cmd.CommandType = CommandType.Text;
 
-				var entryReader = await cmd.ExecuteReaderAsync(token);
+				using var entryReader = await cmd.ExecuteReaderAsync(token);
 				while (await entryReader.ReadAsync(token)) {
 					rtn.Add(entryReader["TEXT_VALUE"].ToString());
 				}

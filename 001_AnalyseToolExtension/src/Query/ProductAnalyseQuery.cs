@@ -12,6 +12,7 @@ namespace AnalyseToolExtension.Query {
 	public class ProductAnalyseQuery {
 		public static async Task<List<ProductAnalyzeInfo>> GetProductAnalyzeInfo(string unitId, CancellationToken token = default) {
 			var std = DateTime.Now;
+			using var connectionLock = await MesQuery.LockConnection(token);
 			await ProductAnalyzeClient.Connect();
 
 			var rtn = new List<ProductAnalyzeInfo>();
