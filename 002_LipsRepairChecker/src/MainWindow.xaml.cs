@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Controls;
@@ -82,7 +83,7 @@ namespace LipsRepairChecker
             var infoList = new List<UnitInfoListBoxItemViewModel>();
             var repairInfoList = new List<UnitInfoListBoxItemViewModel>();
 
-            await Task.Run(() =>
+            var search = Task.Run(() =>
             {
                 ComplexQuery complexQuery = new ComplexQuery();
 
@@ -92,11 +93,11 @@ namespace LipsRepairChecker
                 if (!string.IsNullOrEmpty(unitInfo.CarrierId))
                 {
                     var carmaInfo = MesQuery.GetCarmaInfo(unitId).Result;
-                    if (carmaInfo != null && carmaInfo.Count > 0)
+                    // The carrier entry of type n_LIPS_10 is picked from all entries returned
+                    // for the unit. Without one, the carrier rows are left out.
+                    var lipsCarTyp = carmaInfo?.Find(x => x.CarrierIdType == "n_LIPS_10");
+                    if (lipsCarTyp != null)
                     {
-                        // The carrier entry of type n_LIPS_10 is picked from all entries returned
-                        // for the unit.
-                        var lipsCarTyp = carmaInfo.Find(x => x.CarrierIdType == "n_LIPS_10");
                         infoList.Add(new UnitInfoListBoxItemViewModel()
                         {
                             Key = "Nutzen azonosító",
@@ -270,25 +271,25 @@ namespace LipsRepairChecker
                     int rtIndex = -1;
                         
                     //AOI FAIL
-                    if (unitInfo.WipInfo?[0]?.StationDescription == "AOI" && unitInfo.WipInfo?[0]?.Result == UnitState.Fail)
+                    if (unitInfo.WipInfo?.FirstOrDefault()?.StationDescription == "AOI" && unitInfo.WipInfo?.FirstOrDefault()?.Result == UnitState.Fail)
                     {
                         rtIndex = 0;
                     }
                         
                     //Passed after repair
-                    if (unitInfo.WipInfo?[0]?.StationDescription == "AOI" && unitInfo.WipInfo?[0]?.Result == UnitState.Pass)
+                    if (unitInfo.WipInfo?.FirstOrDefault()?.StationDescription == "AOI" && unitInfo.WipInfo?.FirstOrDefault()?.Result == UnitState.Pass)
                     {
                         rtIndex = 1;
                     }
                     
                     //Coatinganalysis pass
-                    if (unitInfo.WipInfo?[0]?.StationDescription == "Coating line analysis" && unitInfo.WipInfo?[0]?.Result == UnitState.Pass)
+                    if (unitInfo.WipInfo?.FirstOrDefault()?.StationDescription == "Coating line analysis" && unitInfo.WipInfo?.FirstOrDefault()?.Result == UnitState.Pass)
                     {
                         rtIndex = 6;
                     }
                     
                     //Coating analysis could not scan
-                    if (unitInfo.WipInfo?[0]?.StationDescription == "Coating line analysis" && unitInfo.WipInfo?[0]?.Result == UnitState.Fail)
+                    if (unitInfo.WipInfo?.FirstOrDefault()?.StationDescription == "Coating line analysis" && unitInfo.WipInfo?.FirstOrDefault()?.Result == UnitState.Fail)
                     {
                         // An unsuccessful coating analysis scan goes back to -1 on purpose, so the
                         // banner shows the default message rather than keeping an earlier match.
@@ -296,13 +297,13 @@ namespace LipsRepairChecker
                     }
                     
                     //AOI Pass
-                    if (unitInfo.WipInfo?[0]?.StationDescription == "AOI" && unitInfo.WipInfo?[0]?.Result == UnitState.CheckIn)
+                    if (unitInfo.WipInfo?.FirstOrDefault()?.StationDescription == "AOI" && unitInfo.WipInfo?.FirstOrDefault()?.Result == UnitState.CheckIn)
                     {
                         rtIndex = 2;
                     }
                         
                     //Curing oven
-                    if (unitInfo.WipInfo?[0]?.StationDescription == "Curing oven")
+                    if (unitInfo.WipInfo?.FirstOrDefault()?.StationDescription == "Curing oven")
                     {
                         rtIndex = 4;
                     }
@@ -333,6 +334,16 @@ namespace LipsRepairChecker
                 }
             });
             
+            try
+            {
+                await search;
+            }
+            catch (Exception ex)
+            {
+                MessageBox.Show($"A lekérdezés nem sikerült : {ex.GetBaseException().Message}", "Error", MessageBoxButton.OK, MessageBoxImage.Stop);
+                return;
+            }
+
             UnitInfoBox.ItemsSource = infoList;
             RepairInfoBox.ItemsSource = repairInfoList;
         }
