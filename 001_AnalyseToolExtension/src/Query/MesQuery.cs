@@ -38,9 +38,8 @@ namespace AnalyseToolExtension.Query {
 			public void Dispose() => _queryLock.Release();
 		}
 
-		private static OracleCommand CreateOptimizedCommand(OracleConnection connection) {
-			var cmd = connection.CreateCommand();
-			return cmd;
+		private static OracleCommand CreateCommand(OracleConnection connection) {
+			return connection.CreateCommand();
 		}
 
 		private static async Task<T> ExecuteQuery<T>(Func<OracleCommand, Task<T>> queryFunc, string sql, Dictionary<string, object> parameters = null,
@@ -760,8 +759,7 @@ namespace AnalyseToolExtension.Query {
 
 					// TARGETS
 					if (settings.HourTarget) {
-						var htg = await GetAndonHourTargets(settings.StartDate, settings.EndDate, lin, token);
-						adn.Targets = htg;
+						adn.Targets = await GetAndonHourTargets(settings.StartDate, settings.EndDate, lin, token);
 					}
 
 					// ADD VALUE
@@ -929,14 +927,12 @@ namespace AnalyseToolExtension.Query {
 
 					// TARGETS
 					if (settings.HourTarget) {
-						var htg = await GetAndonHourTargets(settings.StartDate, settings.EndDate, lin, token);
-						rtn.Targets = htg;
+						rtn.Targets = await GetAndonHourTargets(settings.StartDate, settings.EndDate, lin, token);
 					}
 
 					// STATION FLOW
 					if (settings.StationFlow) {
-						var asf = await GetAndonStationData(settings, token);
-						rtn.Stations = asf;
+						rtn.Stations = await GetAndonStationData(settings, token);
 					}
 				}
 
@@ -950,11 +946,9 @@ namespace AnalyseToolExtension.Query {
 			await MesClient.Connect();
 
 			var start = date.Date.AddHours(isNightShift ? 18 : 6);
-			var rtn = await GetAndonLine(new AndonSearchSettings {
+			return await GetAndonLine(new AndonSearchSettings {
 				LineName = prodLine, StartDate = start, EndDate = start.AddHours(12), HourTarget = true, StationFlow = true
 			}, token);
-
-			return rtn;
 		}
 
 		public static async Task<List<ClmEntry>> GetClmEntry(string? keyName = null, bool keyLike = false,
