@@ -95,17 +95,17 @@ namespace LipsRepairChecker
                     var carmaInfo = MesQuery.GetCarmaInfo(unitId).Result;
                     // The carrier entry of type n_LIPS_10 is picked from all entries returned
                     // for the unit. Without one, the carrier rows are left out.
-                    var lipsCarTyp = carmaInfo?.Find(x => x.CarrierIdType == "n_LIPS_10");
-                    if (lipsCarTyp != null)
+                    var lipsCarrier = carmaInfo?.Find(x => x.CarrierIdType == "n_LIPS_10");
+                    if (lipsCarrier != null)
                     {
                         infoList.Add(new UnitInfoListBoxItemViewModel()
                         {
                             Key = "Nutzen azonosító",
-                            Value = lipsCarTyp.CarrierId,
+                            Value = lipsCarrier.CarrierId,
                             ValueBrush = Brushes.Aquamarine
                         });
                         
-                        var subunitInfo = MesQuery.GetCarmaSubUnitInfo(lipsCarTyp.CarrierId).Result;
+                        var subunitInfo = MesQuery.GetCarmaSubUnitInfo(lipsCarrier.CarrierId).Result;
                         if (subunitInfo != null && subunitInfo.Count > 0)
                         {
                             infoList.Add(new UnitInfoListBoxItemViewModel()
@@ -119,11 +119,11 @@ namespace LipsRepairChecker
                         // When the entered ID is not the carrier itself, the rest of the display
                         // uses the carrier's data. This includes the material used for the AOI
                         // counts.
-                        if (lipsCarTyp.CarrierId != unitId)
+                        if (lipsCarrier.CarrierId != unitId)
                         {
                             // This replaces unitInfo, so every section below reflects the carrier
                             // rather than the scanned unit.
-                            unitInfo = complexQuery.GetUnitInfo(lipsCarTyp.CarrierId).Result;
+                            unitInfo = complexQuery.GetUnitInfo(lipsCarrier.CarrierId).Result;
                         }
                     }
                 }
@@ -268,24 +268,24 @@ namespace LipsRepairChecker
                     // -1 falls through to the default case of GetInfoBrush and GetInfoMessage.
                     // Each later check that matches overwrites the index, so the order of these
                     // checks sets their priority, and the last match wins.
-                    int rtIndex = -1;
+                    int infoIndex = -1;
                         
                     //AOI FAIL
                     if (unitInfo.WipInfo?.FirstOrDefault()?.StationDescription == "AOI" && unitInfo.WipInfo?.FirstOrDefault()?.Result == UnitState.Fail)
                     {
-                        rtIndex = 0;
+                        infoIndex = 0;
                     }
                         
                     //Passed after repair
                     if (unitInfo.WipInfo?.FirstOrDefault()?.StationDescription == "AOI" && unitInfo.WipInfo?.FirstOrDefault()?.Result == UnitState.Pass)
                     {
-                        rtIndex = 1;
+                        infoIndex = 1;
                     }
                     
                     //Coatinganalysis pass
                     if (unitInfo.WipInfo?.FirstOrDefault()?.StationDescription == "Coating line analysis" && unitInfo.WipInfo?.FirstOrDefault()?.Result == UnitState.Pass)
                     {
-                        rtIndex = 6;
+                        infoIndex = 6;
                     }
                     
                     //Coating analysis could not scan
@@ -293,19 +293,19 @@ namespace LipsRepairChecker
                     {
                         // An unsuccessful coating analysis scan goes back to -1 on purpose, so the
                         // banner shows the default message rather than keeping an earlier match.
-                        rtIndex = -1;
+                        infoIndex = -1;
                     }
                     
                     //AOI Pass
                     if (unitInfo.WipInfo?.FirstOrDefault()?.StationDescription == "AOI" && unitInfo.WipInfo?.FirstOrDefault()?.Result == UnitState.CheckIn)
                     {
-                        rtIndex = 2;
+                        infoIndex = 2;
                     }
                         
                     //Curing oven
                     if (unitInfo.WipInfo?.FirstOrDefault()?.StationDescription == "Curing oven")
                     {
-                        rtIndex = 4;
+                        infoIndex = 4;
                     }
 
                     //Sent for lacquering
@@ -314,11 +314,11 @@ namespace LipsRepairChecker
                         // Being sent for lacquering is checked after every station check, so a WIP
                         // status overrides whatever index the stations chose. The material
                         // comparison below can then raise the index from 3 to 5.
-                        rtIndex = 3;
+                        infoIndex = 3;
 
                         if (unitInfo.Material == "2850528200202")
                         {
-                            rtIndex = 5;
+                            infoIndex = 5;
                         }
                     }
                     
@@ -327,8 +327,8 @@ namespace LipsRepairChecker
                     // back on the UI thread.
                     Dispatcher.Invoke(() =>
                     {
-                        InfoBorder.Background = GetInfoBrush(rtIndex);
-                        InfoTextBlock.Text = GetInfoMessage(rtIndex);
+                        InfoBorder.Background = GetInfoBrush(infoIndex);
+                        InfoTextBlock.Text = GetInfoMessage(infoIndex);
                     });
                     
                 }
